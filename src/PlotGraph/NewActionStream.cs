@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace PlotGraph
+{
+    public class NewActionStream : ActionStream
+    {
+        const bool conversionRequired = false;
+        public NewActionStream(string plotgraphPath, string positionPath) : base(plotgraphPath, positionPath)
+        {
+        }
+
+        string Path(string plotgraphPath)
+        {
+            // Derives the sibling file name, e.g. "plot.csv" becomes "plot2.csv"; a path with no
+            // ".csv" throws.
+            return string.Format("{0}2.csv", plotgraphPath.Substring(0, plotgraphPath.IndexOf(".csv")));
+        }
+
+        protected override void PopulatePositions(string plotgraphPath)
+        {
+            var newPath = Path(plotgraphPath);
+            base.PopulatePositions(plotgraphPath);
+        }
+
+        /// <summary>
+        /// Inserts a lone '\r' before the first row of each new id, so each state's block ends with
+        /// "\r\n" instead of "\n".
+        /// </summary>
+        string Rewrite(string plotgraphPath)
+        {
+            List<string> result = new List<string>();
+            var lines = File.ReadAllLines(plotgraphPath);
+            long? id = 0;
+            var finaPath = Path(plotgraphPath);
+            using (StreamWriter sw = new StreamWriter(File.Open(finaPath, FileMode.Create)))
+            {
+                for (int i = 0; i < lines.Length; i++)
+                {
+                    Console.Clear();
+                    Console.Write(i.ToString() + "/" + lines.Length);
+
+                    // Ids come from the text before the first comma; a row with no comma throws.
+                    if (id != GetId(lines[i]))
+                    {
+                        sw.Write("\r");
+                        id = GetId(lines[i]);
+                    }
+
+                    if (i > 0)
+                        sw.Write("\n");
+                    sw.Write(lines[i]);
+                }
+                sw.Write("\r\n");
+            }
+            return finaPath;
+        }
+        private long? GetId(string v)
+        {
+            return long.Parse(v.Substring(0, v.IndexOf(',')));
+        }
+
+        /// <summary>
+        /// Scans forward from the previous start to the next "\r\n" pair and returns the offset
+        /// just past it; -1 on input means the end was already reached.
+        /// </summary>
+        protected override long GetNextFilePosition(int counter, long lastFilePosition, string plotgraphPath)
+        {
+
+            if (lastFilePosition == -1)
+                return 0;
+            byte rc = Convert.ToByte('\r');
+
+            using (FileStream fs = File.OpenRead(plotgraphPath))
+            {
+                // A block longer than 2048 bytes overruns the buffer.
+                byte[] buffer = new byte[2048];
+                fs.Position = lastFilePosition;
+
+                int i = 0;
+                while (true)
+                {
+                    int data = fs.ReadByte();
+                    if (data == -1)
+                        return -1; // EOF
+
+                    buffer[i] = (byte)data;
+                    if (i >= 1 && buffer[i] == 10 && buffer[i-1] == rc)
+                    {
+                         return lastFilePosition + i + 1;
+                    }
+
+                    i++;
+                }
+            }
+        }
+
+        public override string[] Get(int from)
+        {
+            List<string> result = new List<string>();
+            using (FileStream fs = File.OpenRead(plotgraphPath))
+            {
+                byte[] buffer = new byte[2048];
+                fs.Position = positions[from];
+                byte lastSymbol = 0;
+                int i = 0;
+                 while (true)
+                    {
+                        int data = fs.ReadByte();
+                        if (data == -1)
+                            break; // EOF
+
+                        buffer[i] = (byte)data;
+                        // Two consecutive line feeds end the block; single line feeds split rows,
+                        // and empty lines are skipped.
+                        if (lastSymbol == 10 && buffer[i] == 10)
+                            break;
+                        else if (buffer[i] == 10)
+                        {
+                            if (i > 0)
+                                result.Add(Encoding.ASCII.GetString(buffer, 0, i));
+                            lastSymbol = 10;
+                            // Reset to -1 so the increment below starts the next row at index 0.
+                            i = -1;
+                        }
+                        else
+                            lastSymbol = 0;
+                        i++;
+                    }
+            }
+            return result.ToArray();
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace PlotGraph
+{
+    public class OptimalActionStream: ActionStream
+    {
+        public OptimalActionStream(string plotgraphPath, string positionPath) : base(plotgraphPath, positionPath)
+        {
+        }
+
+        /// <summary>
+        /// Finds the first line whose leading id is at least current and returns the offset of the
+        /// line feed before it; -1 signals end of file.
+        /// </summary>
+        protected override long GetNextFilePosition(int current, long lastFilePosition, string plotgraphPath)
+        {
+
+            if (lastFilePosition == -1)
+                return 0;
+            byte rc = Convert.ToByte(',');
+
+            using (FileStream fs = File.OpenRead(plotgraphPath))
+            {
+                byte[] buffer = new byte[2048];
+                fs.Position = lastFilePosition;
+
+                int i = 0;
+                while (true)
+                {
+                    int data = fs.ReadByte();
+                    if (data == -1)
+                        return -1; // EOF
+
+                    buffer[i] = (byte)data;
+                    // Unused decoding of the byte just read.
+                    var str = Encoding.ASCII.GetString(buffer, i, 1);
+
+                    if (buffer[i] == 10)
+                    {
+                        var id = lastFilePosition + i;
+                        List<byte> result = new List<byte>();
+                        // read till ','
+                        do
+                        {
+                            i++;
+                            data = fs.ReadByte();
+                            if (data == -1)
+                                return -1; // EOF  
+                            result.Add((byte)data);
+                        }
+                        while (result.Last() != rc && !result.Last().Equals(-1));
+                        // Drops the trailing comma before parsing; a non-numeric id throws
+                        // FormatException.
+                        var str2 = Encoding.ASCII.GetString(result.ToArray(), 0, result.Count-1);
+                        // Ids below the target are skipped, so gaps in ids map to the next larger
+                        // id's row.
+                        if (long.Parse(str2) < current)
+                        {
+                            i++;
+                            continue;
+                        }
+
+                        return id;
+                    }
+                    i++;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads from the stored offset and keeps rows whose first field equals from as text,
+        /// stopping at the first row with a different id.
+        /// </summary>
+        public override string[] Get(int from)
+        {
+            List<string> result = new List<string>();
+            using (FileStream fs = File.OpenRead(plotgraphPath))
+            {
+                byte[] buffer = new byte[2048];
+                fs.Position = positions[from];
+                byte lastSymbol = 0;
+                int i = 0;
+                while (true)
+                {
+                    int data = fs.ReadByte();
+                    if (data == -1)
+                        break; // EOF
+
+                    buffer[i] = (byte)data;
+                    if (buffer[i] == 10)
+                    {
+                        if (i > 0)
+                        {
+                            var str = Encoding.ASCII.GetString(buffer, 0, i);
+                            // A row with no comma throws here.
+                            var to = str.Substring(0, str.IndexOf(','));
+                            if (to.Equals(from.ToString()))
+                                result.Add(str);
+                            else
+                                break;
+                        }
+                        lastSymbol = 10;
+                        i = -1;
+                    }
+                    else
+                        lastSymbol = 0;
+                    i++;
+                }
+
+            }
+            return result.ToArray();
+        }
+    }
+}

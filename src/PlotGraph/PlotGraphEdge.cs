@@ -1,0 +1,22 @@
+using System.Linq;
+
+namespace PlotGraph
+{
+    /// <summary>
+    /// One directed step between states; label is the action id that the name mapper translates.
+    /// </summary>
+    public class PlotGraphEdge
+    {
+        public int label { get; set; }
+        public int from { get; set; }
+        public int to { get; set; }
+
+        public PlotGraphEdge(int label, int from, int to)
+        {
+            this.label = label;
+            this.from = from;
+            this.to = to;
+        }
+
+    }
+}
