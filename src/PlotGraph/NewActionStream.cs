@@ -114,20 +114,20 @@ namespace PlotGraph
                             break; // EOF
 
                         buffer[i] = (byte)data;
-                        // Two consecutive line feeds end the block; single line feeds split rows,
-                        // and empty lines are skipped.
-                        if (lastSymbol == 10 && buffer[i] == 10)
-                            break;
-                        else if (buffer[i] == 10)
+                        // Line feeds split rows, and empty lines are skipped; the row that ends
+                        // with "\r\n" closes the block and is kept.
+                        if (buffer[i] == 10)
                         {
                             if (i > 0)
                                 result.Add(Encoding.ASCII.GetString(buffer, 0, i));
+                            if (lastSymbol == 13)
+                                break;
                             lastSymbol = 10;
                             // Reset to -1 so the increment below starts the next row at index 0.
                             i = -1;
                         }
                         else
-                            lastSymbol = 0;
+                            lastSymbol = buffer[i];
                         i++;
                     }
             }

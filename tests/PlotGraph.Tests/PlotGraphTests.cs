@@ -89,6 +89,16 @@ namespace PlotGraph.Tests
         }
 
         [Fact]
+        public void NewStreamReadsJustAStatesBlock()
+        {
+            File.WriteAllText("block.csv", "0,1,1\n0,2,2\r\n1,3,3\r\n2,4,3\n2,5,4\r\n");
+            var stream = new NewActionStream("block.csv", "block.positions");
+            Assert.Equal(new[] { "0,1,1", "0,2,2\r" }, stream.Get(0));
+            Assert.Equal(new[] { "1,3,3\r" }, stream.Get(1));
+            Assert.Equal(new[] { "2,4,3", "2,5,4\r" }, stream.Get(2));
+        }
+
+        [Fact]
         public void JsonArraysAreSelectedAndEnumerated()
         {
             var json = JSONNode.Parse("[{\"id\": 1}, 2]");
