@@ -15,9 +15,8 @@ namespace PlotGraph
 
         string Path(string plotgraphPath)
         {
-            // Derives the sibling file name, e.g. "plot.csv" becomes "plot2.csv"; a path with no
-            // ".csv" throws.
-            return string.Format("{0}2.csv", plotgraphPath.Substring(0, plotgraphPath.IndexOf(".csv")));
+            // Derives the sibling file name, e.g. "plot.csv" becomes "plot2.csv".
+            return string.Format("{0}2.csv", System.IO.Path.ChangeExtension(plotgraphPath, null));
         }
 
         protected override void PopulatePositions(string plotgraphPath)
@@ -76,7 +75,7 @@ namespace PlotGraph
 
             using (FileStream fs = File.OpenRead(plotgraphPath))
             {
-                // A block longer than 2048 bytes overruns the buffer.
+                // A block can be longer than the buffer, so it is used as a ring.
                 byte[] buffer = new byte[2048];
                 fs.Position = lastFilePosition;
 
@@ -87,8 +86,8 @@ namespace PlotGraph
                     if (data == -1)
                         return -1; // EOF
 
-                    buffer[i] = (byte)data;
-                    if (i >= 1 && buffer[i] == 10 && buffer[i-1] == rc)
+                    buffer[i % buffer.Length] = (byte)data;
+                    if (i >= 1 && buffer[i % buffer.Length] == 10 && buffer[(i-1) % buffer.Length] == rc)
                     {
                          return lastFilePosition + i + 1;
                     }
@@ -111,7 +110,11 @@ namespace PlotGraph
                     {
                         int data = fs.ReadByte();
                         if (data == -1)
-                            break; // EOF
+                        {
+                            if (i == 0)
+                                break; // EOF
+                            data = 10; // the end of the file closes a last row that has no line feed
+                        }
 
                         buffer[i] = (byte)data;
                         // Line feeds split rows, and empty lines are skipped; the row that ends

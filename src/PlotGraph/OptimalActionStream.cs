@@ -25,6 +25,7 @@ namespace PlotGraph
 
             using (FileStream fs = File.OpenRead(plotgraphPath))
             {
+                // The scan can pass more bytes than the buffer holds, so it is used as a ring.
                 byte[] buffer = new byte[2048];
                 fs.Position = lastFilePosition;
 
@@ -35,11 +36,11 @@ namespace PlotGraph
                     if (data == -1)
                         return -1; // EOF
 
-                    buffer[i] = (byte)data;
+                    buffer[i % buffer.Length] = (byte)data;
                     // Unused decoding of the byte just read.
-                    var str = Encoding.ASCII.GetString(buffer, i, 1);
+                    var str = Encoding.ASCII.GetString(buffer, i % buffer.Length, 1);
 
-                    if (buffer[i] == 10)
+                    if (buffer[i % buffer.Length] == 10)
                     {
                         var id = lastFilePosition + i;
                         List<byte> result = new List<byte>();
@@ -88,7 +89,11 @@ namespace PlotGraph
                 {
                     int data = fs.ReadByte();
                     if (data == -1)
-                        break; // EOF
+                    {
+                        if (i == 0)
+                            break; // EOF
+                        data = 10; // the end of the file closes a last row that has no line feed
+                    }
 
                     buffer[i] = (byte)data;
                     if (buffer[i] == 10)

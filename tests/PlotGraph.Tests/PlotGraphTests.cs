@@ -86,6 +86,9 @@ namespace PlotGraph.Tests
             Assert.Equal(new[] { "0", "11", "17", "17" }, File.ReadAllLines("plot.positions"));
             File.WriteAllLines("plot.positions", new[] { "0", "0" });
             Assert.Empty(new OptimalActionStream("plot.csv", "plot.positions").Get(1));
+            // A state whose rows pass the scan's buffer, and a last row with no line feed.
+            File.WriteAllText("long.csv", string.Concat(Enumerable.Repeat("0,1,1\n", 400)) + "1,2,2");
+            Assert.Equal(new[] { "1,2,2" }, new OptimalActionStream("long.csv", "long.positions").Get(1));
         }
 
         [Fact]
@@ -96,6 +99,8 @@ namespace PlotGraph.Tests
             Assert.Equal(new[] { "0,1,1", "0,2,2\r" }, stream.Get(0));
             Assert.Equal(new[] { "1,3,3\r" }, stream.Get(1));
             Assert.Equal(new[] { "2,4,3", "2,5,4\r" }, stream.Get(2));
+            File.WriteAllText("long.csv", string.Concat(Enumerable.Repeat("0,1,1\n", 400)) + "0,1,1\r\n1,2,2");
+            Assert.Equal(new[] { "1,2,2" }, new NewActionStream("long.csv", "long.positions").Get(1));
         }
 
         [Fact]
