@@ -21,7 +21,7 @@ namespace PlotGraph
 
             if (lastFilePosition == -1)
                 return 0;
-            byte rc = Convert.ToByte(',');
+            byte comma = Convert.ToByte(',');
 
             using (FileStream fs = File.OpenRead(plotgraphPath))
             {
@@ -37,12 +37,9 @@ namespace PlotGraph
                         return -1; // EOF
 
                     buffer[i % buffer.Length] = (byte)data;
-                    // Unused decoding of the byte just read.
-                    var str = Encoding.ASCII.GetString(buffer, i % buffer.Length, 1);
-
                     if (buffer[i % buffer.Length] == 10)
                     {
-                        var id = lastFilePosition + i;
+                        var position = lastFilePosition + i;
                         List<byte> result = new List<byte>();
                         // read till ','
                         do
@@ -53,19 +50,19 @@ namespace PlotGraph
                                 return -1; // EOF  
                             result.Add((byte)data);
                         }
-                        while (result.Last() != rc && !result.Last().Equals(-1));
+                        while (result.Last() != comma && !result.Last().Equals(-1));
                         // Drops the trailing comma before parsing; a non-numeric id throws
                         // FormatException.
-                        var str2 = Encoding.ASCII.GetString(result.ToArray(), 0, result.Count-1);
+                        var idText = Encoding.ASCII.GetString(result.ToArray(), 0, result.Count-1);
                         // Ids below the target are skipped, so gaps in ids map to the next larger
                         // id's row.
-                        if (long.Parse(str2) < current)
+                        if (long.Parse(idText) < current)
                         {
                             i++;
                             continue;
                         }
 
-                        return id;
+                        return position;
                     }
                     i++;
                 }
@@ -83,7 +80,6 @@ namespace PlotGraph
             {
                 byte[] buffer = new byte[2048];
                 fs.Position = positions[from];
-                byte lastSymbol = 0;
                 int i = 0;
                 while (true)
                 {
@@ -100,19 +96,16 @@ namespace PlotGraph
                     {
                         if (i > 0)
                         {
-                            var str = Encoding.ASCII.GetString(buffer, 0, i);
+                            var row = Encoding.ASCII.GetString(buffer, 0, i);
                             // A row with no comma throws here.
-                            var to = str.Substring(0, str.IndexOf(','));
-                            if (to.Equals(from.ToString()))
-                                result.Add(str);
+                            var state = row.Substring(0, row.IndexOf(','));
+                            if (state.Equals(from.ToString()))
+                                result.Add(row);
                             else
                                 break;
                         }
-                        lastSymbol = 10;
                         i = -1;
                     }
-                    else
-                        lastSymbol = 0;
                     i++;
                 }
 
