@@ -31,11 +31,10 @@ namespace PlotGraph
         /// </summary>
         string Rewrite(string plotgraphPath)
         {
-            List<string> result = new List<string>();
             var lines = File.ReadAllLines(plotgraphPath);
             long? id = 0;
-            var finaPath = Path(plotgraphPath);
-            using (StreamWriter sw = new StreamWriter(File.Open(finaPath, FileMode.Create)))
+            var finalPath = Path(plotgraphPath);
+            using (StreamWriter sw = new StreamWriter(File.Open(finalPath, FileMode.Create)))
             {
                 for (int i = 0; i < lines.Length; i++)
                 {
@@ -55,7 +54,7 @@ namespace PlotGraph
                 }
                 sw.Write("\r\n");
             }
-            return finaPath;
+            return finalPath;
         }
         private long? GetId(string v)
         {
