@@ -38,7 +38,7 @@ namespace PlotGraph
             /// <summary>
             /// True when at least one edge leaves this node's own state.
             /// </summary>
-            public bool empty
+            public bool hasEdges
             {
                 get
                 { 
@@ -78,9 +78,7 @@ namespace PlotGraph
         {
             try
             {
-                var str = stream.Get(state);
-                var edges = str.Select(z => new PlotGraphEdge(int.Parse(z.Split(delimiter)[1].Trim()), state, int.Parse(z.Split(delimiter)[2].Trim()))).ToList();
-                return edges;
+                return stream.Get(state).Select(z => new PlotGraphEdge(int.Parse(z.Split(delimiter)[1].Trim()), state, int.Parse(z.Split(delimiter)[2].Trim()))).ToList();
             }
             catch (FormatException)
             {
