@@ -57,9 +57,9 @@ namespace PlotGraph
         {
             File.AppendAllLines(plotpath, new List<string> { msg });
         }
-        private string FilePath(string filename, int extension = 0)
+        private string FilePath(string filename, int number = 0)
         {
-            return string.Format("{0}{1}.txt", filename, extension.ToString());
+            return string.Format("{0}{1}.txt", filename, number);
         }
 
         public void Add(string text)
